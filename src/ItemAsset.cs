@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ItemAsset : ScriptableObject {
+	public float weight;
+	public GameObject itemPrefab;
+	public ItemTutorialAsset itemTutorialAsset;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ItemTutorialAsset : ScriptableObject {
+	public bool isKnown = false;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class NightVisionPostprocessingController : MonoBehaviour {
+	public static bool nightvisionOn = false;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SkillAsset : ScriptableObject {
+	public bool isLearned = false;
+}
