@@ -52,13 +52,13 @@ namespace UnityEngine {
 		}
 
 		public static void Destroy(Object obj) {
-			obj.destroyed = true;
 			if (obj is GameObject gameObject) {
 				GameObject.all.Remove(gameObject);
 				foreach (Component component in gameObject.components) {
 					component.destroyed = true;
 				}
 			}
+			obj.destroyed = true;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object {
