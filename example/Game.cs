@@ -54,6 +54,7 @@ public class Game {
 
 	private static void Main(string[] args) {
 		Game game = Load(args.Length > 0 ? args[0] : "house");
+		GameController.instance.isDebug = args.Contains("debug");
 		WeatherController.hours = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 12f;
 		string line;
 		for (int frame = 1; (line = Console.ReadLine()) != null; frame++) {

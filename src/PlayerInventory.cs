@@ -212,7 +212,6 @@ public class PlayerInventory : MonoBehaviour {
 	/// is the one just marked broken in the save controller.
 	/// </summary>
 	public string RemoveItemByAsset(ItemAsset itemToRemove, string stealableCarName) {
-		RemoveFromStolen(itemToRemove);
 		InventoryItem invItem = null;
 		foreach (InventoryItem item in PlayerInventory.itemsList) {
 			if (item.itemAsset == itemToRemove && item.stealableCarName == stealableCarName) {
@@ -223,7 +222,7 @@ public class PlayerInventory : MonoBehaviour {
 		
 		string removedId = invItem.id;
 		SaveController.instance.SetToBroken(invItem.id);
-		itemsList.Remove(invItem);
+		RemoveItem(invItem);
 
 		return removedId;
 	}
@@ -395,16 +394,16 @@ public class PlayerInventory : MonoBehaviour {
 	}
 
 	void Update() {
-		if (Input.GetKeyDown(KeyCode.Keypad1) || Input.GetKeyDown(KeyCode.F9)) {
+		if (GameController.instance.isDebug && (Input.GetKeyDown(KeyCode.Keypad1) || Input.GetKeyDown(KeyCode.F9))) {
 			cash += 999999;
 		}
 
-		if (Input.GetKeyDown(KeyCode.Keypad2) || Input.GetKeyDown(KeyCode.F10)) {
+		if (GameController.instance.isDebug && (Input.GetKeyDown(KeyCode.Keypad2) || Input.GetKeyDown(KeyCode.F10))) {
 			level += 99;
 			skillPoints += 99;
 		}
 
-		if (Input.GetKeyDown(KeyCode.Keypad3) || Input.GetKeyDown(KeyCode.F11)) {
+		if (GameController.instance.isDebug && (Input.GetKeyDown(KeyCode.Keypad3) || Input.GetKeyDown(KeyCode.F11))) {
 			PlayerController.instance.forcePoliceTimeoutTime = 0;
 			PlayerController.instance.isPoliceStars = 0;
 			PlayerController.instance.isPoliceIncoming = false;
@@ -413,7 +412,9 @@ public class PlayerInventory : MonoBehaviour {
 		}
 	
 		stolenItemsListTest = stolenItemsList;
-		currentMaxWeight = 999;
+		if (GameController.instance.isDebug) {
+			currentMaxWeight = 999;
+		}
 
 		// Summary and save logic runs only in these four scenes.
 		if (SceneManager.GetActiveScene().name == "house" || 

@@ -84,6 +84,7 @@ public class PlayerInventoryTests : SceneTest {
 	[Fact]
 	public void WeightLimitIsStrictButForceAddPassesIt() {
 		ItemAsset half = new ItemAsset { weight = 0.5f };
+		Engine.Step(1);
 		inventory.AddItem(new ItemAsset { weight = 9.5f }, 1, "a", "");
 		Assert.False(inventory.AddItem(half, 1, "b", ""));
 		Assert.True(inventory.AddItem(half, 1, "b", "", true, true));
@@ -132,8 +133,9 @@ public class PlayerInventoryTests : SceneTest {
 	public void RemovingByAssetMarksTheIdBrokenAndDropsAStolenEntryByAssetOnly() {
 		inventory.AddItem(asset, 1, "a", "car");
 		inventory.AddItem(asset, 1, "b", "", false, false);
+		slottedItems[0] = itemsList[1];
 		Assert.Equal("b", inventory.RemoveItemByAsset(asset, ""));
-		Assert.Empty(stolenItemsList);
+		Assert.True(stolenItemsList.Count == 0 && slottedItems[0] == null);
 		Assert.Equal("a", Assert.Single(itemsList).id);
 		Assert.Equal(new[] { "b" }, SaveController.instance.brokenIds);
 	}
@@ -178,9 +180,12 @@ public class PlayerInventoryTests : SceneTest {
 	}
 
 	[Fact]
-	public void DebugKeysGiveCashLevelsAndClearThePolice() {
+	public void DebugKeysGiveCashLevelsAndClearThePoliceOnlyInDebug() {
 		PlayerController police = PlayerController.instance;
 		(police.forcePoliceTimeoutTime, police.isPoliceStars, police.isPoliceIncoming, police.callPoliceReason) = (5, 3, true, "theft");
+		Engine.Step(1, KeyCode.F9, KeyCode.F10, KeyCode.F11);
+		Assert.Equal((0, 1, 3), (cash, level, police.isPoliceStars));
+		GameController.instance.isDebug = true;
 		Engine.Step(1, KeyCode.F9, KeyCode.F10, KeyCode.F11);
 		Assert.Equal((999999, 100, 99), (cash, level, skillPoints));
 		Assert.Equal((0f, 0, false, ""), (police.forcePoliceTimeoutTime, police.isPoliceStars, police.isPoliceIncoming, police.callPoliceReason));
