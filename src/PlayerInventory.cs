@@ -277,7 +277,7 @@ public class PlayerInventory : MonoBehaviour {
 			c++;
 		}
 
-		GameObject itemObject = (GameObject)Instantiate(invItem.itemAsset.itemPrefab);
+		GameObject itemObject = Instantiate(invItem.itemAsset.itemPrefab);
 		itemObject.transform.position = 
 			PlayerController.instance.GetPlayerPosition() +
 				PlayerController.instance.GetPlayerForward()*0.3f + 
@@ -313,7 +313,7 @@ public class PlayerInventory : MonoBehaviour {
 
 		GameStatesController.ResumeGame();
 
-		GameObject itemObject = (GameObject)Instantiate(invItem.itemAsset.itemPrefab);
+		GameObject itemObject = Instantiate(invItem.itemAsset.itemPrefab);
 		itemObject.transform.position = 
 			PlayerController.instance.GetPlayerPosition() +
 				PlayerController.instance.GetPlayerForward() + 

@@ -36,8 +36,8 @@ namespace UnityEngine {
 		/// <summary>
 		/// Clones a GameObject with copies of its components.
 		/// </summary>
-		public static Object Instantiate(Object original) {
-			GameObject source = (GameObject)original;
+		public static T Instantiate<T>(T original) where T : Object {
+			GameObject source = original as GameObject;
 			GameObject copy = new GameObject(source.name);
 			copy.components.Clear();
 			foreach (Component component in source.components) {
@@ -48,7 +48,7 @@ namespace UnityEngine {
 				}
 				copy.components.Add(clone);
 			}
-			return copy;
+			return copy as T;
 		}
 
 		public static void Destroy(Object obj) {
