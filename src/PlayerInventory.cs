@@ -407,7 +407,6 @@ public class PlayerInventory : MonoBehaviour {
 			PlayerController.instance.forcePoliceTimeoutTime = 0;
 			PlayerController.instance.isPoliceStars = 0;
 			PlayerController.instance.isPoliceIncoming = false;
-			PlayerController.instance.isPoliceStars = 0;
 			PlayerController.instance.callPoliceReason = string.Empty;
 		}
 	
