@@ -220,11 +220,10 @@ public class PlayerInventory : MonoBehaviour {
 			}
 		}
 		
-		string removedId = invItem.id;
 		SaveController.instance.SetToBroken(invItem.id);
 		RemoveItem(invItem);
 
-		return removedId;
+		return invItem.id;
 	}
 
 	public void RemoveItemByAsset(ItemAsset itemToRemove) {
